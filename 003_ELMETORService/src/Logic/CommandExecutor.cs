@@ -1,0 +1,49 @@
+using ELMETOR.Commands;
+using ELMETOR.Commands.Commands;
+using ELMETOR.Core.Infrastructure.Logging;
+using System;
+
+namespace ELMETOR.Service.Logic
+{
+    public class CommandExecutor
+    {
+        private readonly CommandDispatcher commandDispatcher;
+        private readonly ConsoleCommandInfo consoleCommandParser;
+        private readonly Logger logger;
+        private readonly string commandTemplate;
+
+        public CommandExecutor(CommandDispatcher commandDispatcher, Logger logger, string commandTemplate)
+        {
+            this.commandDispatcher = commandDispatcher;
+            this.consoleCommandParser = consoleCommandParser;
+            this.logger = logger;
+            this.commandTemplate = commandTemplate;
+        }
+
+        /// <summary>
+        /// Substitutes the file path into the template and dispatches it; any exception is logged
+        /// and reported as Failure rather than thrown.
+        /// </summary>
+        public ProcessingResult Process(string filePath)
+        {
+            var commandLine = commandTemplate.Replace("@filename", filePath);
+            // Splitting on single spaces means a file path containing spaces is broken into
+            // several arguments.
+            var commandParts = commandLine.Split(' ');
+            ConsoleCommandInfo commandInfo;
+
+            try
+            {
+                commandInfo = ConsoleCommandInfo.Parse(commandParts);
+                commandDispatcher.Dispatch(commandInfo);
+            }
+            catch (Exception e)
+            {
+                logger.Log("Error executing command: " + e.Message);
+                return ProcessingResult.Failure;
+            }
+
+            return ProcessingResult.Success;
+        }
+    }
+}

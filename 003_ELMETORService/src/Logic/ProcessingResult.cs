@@ -1,0 +1,11 @@
+namespace ELMETOR.Service.Logic
+{
+    /// <summary>
+    /// Outcome of processing one incoming file.
+    /// </summary>
+    public enum ProcessingResult
+    {
+        Success,
+        Failure
+    }
+}
