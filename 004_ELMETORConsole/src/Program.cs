@@ -27,8 +27,7 @@ namespace ELMETOR.Console
                     // Initialize must run before Services is read to build the dispatcher.
                     engine.Initialize();
                     var dispatcher = new CommandsModule().Build(engine.Services);
-                    var parser = new CommandLineParser();
-                    var parsedCommand = parser.Parse(args);
+                    var parsedCommand = CommandInfo.Parse(args);
                     dispatcher.Dispatch(parsedCommand);
                 }
             }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ELMETOR.Core.Data.Local;
-using ELMETOR.Core.Model;
+using ELMETOR.Core.Model.Data;
 
 namespace ELMETOR.Core.Data
 {

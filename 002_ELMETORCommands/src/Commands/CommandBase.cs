@@ -1,5 +1,4 @@
 using ELMETOR.Commands.Mailing;
-using ELMETOR.Core.Configuration;
 using ELMETOR.Core.Infrastructure.Logging;
 
 namespace ELMETOR.Commands.Commands

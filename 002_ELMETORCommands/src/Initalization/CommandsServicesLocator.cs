@@ -5,7 +5,6 @@ using ELMETOR.Commands.Commands.Implementation;
 using ELMETOR.Commands.Commands.Implementation.Jobs;
 using ELMETOR.Commands.Configuration;
 using ELMETOR.Commands.Mailing;
-using ELMETOR.Core.Initialization;
 using ELMETOR.Core.Infrastructure.Logging;
 using ELMETOR.Core.Model.Data;
 using ELMETOR.Core.Model.Services;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using ELMETOR.Core.Infrastructure.Logging;
 
 namespace ELMETOR.Commands.Mailing
@@ -15,7 +16,7 @@ namespace ELMETOR.Commands.Mailing
             this.logs = new List<string>();
         }
 
-        public void Consume(string message)
+        public void Consume(TraceEventType eventType, string message)
         {
             this.logs.Add(message);
         }

@@ -12,7 +12,7 @@ namespace ELMETOR.Commands.Mailing {
             dispatcher.Dispatching += CommandDispatchingHandler;
             dispatcher.Dispatched += CommandDispatchedHandler;
         }
-        private void CommandDispatchedHandler(object sender, CommandDispatchingEventArgs e) {
+        private void CommandDispatchedHandler(object sender, CommandDispatchEventArgs e) {
         }
         /// <summary>
         /// Flushes collected log messages before each command runs, so mail for one command never

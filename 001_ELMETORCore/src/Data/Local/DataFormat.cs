@@ -1,6 +1,5 @@
 using System;
 using ELMETOR.Core.Data.Local.Csv;
-using ELMETOR.Core.Data.Local.Errors;
 using ELMETOR.Core.Data.Local.Xml;
 
 namespace ELMETOR.Core.Data.Local

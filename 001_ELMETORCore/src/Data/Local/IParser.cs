@@ -1,4 +1,4 @@
-using ELMETOR.Core.Model;
+using ELMETOR.Core.Model.Data;
 
 namespace ELMETOR.Core.Data.Local
 {

@@ -1,5 +1,5 @@
 using System;
-using ELMETOR.Core.Model;
+using ELMETOR.Core.Model.Data;
 
 namespace ELMETOR.Core.Data.Local
 {

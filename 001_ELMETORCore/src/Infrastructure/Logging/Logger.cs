@@ -27,7 +27,9 @@ namespace ELMETOR.Core.Infrastructure.Logging
         {
             var logTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             // The event id is always 0. The timestamp is local time, to the second.
-            traceSource.TraceEvent(level, 0, string.Format("[{0}] {1}: {2}", logTime, sourceName, message));
+            var line = string.Format("[{0}] {1}: {2}", logTime, sourceName, message);
+            traceSource.TraceEvent(level, 0, line);
+            logConsumers.ForEach(c => c.Consume(level, line));
         }
 
         public void Log(string message)

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using ELMETOR.Core.Model.Data;
 using ELMETOR.Core.Infrastructure.Logging;
 using ELMETOR.Core.Model.Services.Geocoding;
 using ELMETOR.Core.Model.Services.Jobs;

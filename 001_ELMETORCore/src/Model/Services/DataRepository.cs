@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using ELMETOR.Core.Data.Local;
-using ELMETOR.Core.Data.Remote.Query;
+using ELMETOR.Core.Model.Data;
 using ELMETOR.Core.Data.TemporaryFiles;
 using ELMETOR.Core.Infrastructure.Logging;
 

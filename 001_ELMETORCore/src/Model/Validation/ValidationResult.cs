@@ -1,4 +1,3 @@
-using ELMETOR.Core.Data.Errors;
 
 namespace ELMETOR.Core.Model.Validation
 {

@@ -166,7 +166,7 @@ namespace ELMETOR.Commands.Commands.Implementation
             {
                 // Without data there is nothing to merge; returns an Error and writes no output
                 // file.
-                string failureMessage = this.geoService.GetFailureDetials(jobState);
+                string failureMessage = this.geoService.GetJobProblemDescription(jobState);
                 this.logger.Log(string.Format("Failure: {0}.", failureMessage));
                 return CommandResult.Error("Geocoding error.", failureMessage);
             }
@@ -176,7 +176,7 @@ namespace ELMETOR.Commands.Commands.Implementation
             // download results based on job id.
             GeocodeJob requestJob = this.jobRepository.Get<GeocodeJob>(jobState.Id);
             GeocodingResult result =
-                this.geoService.DownloadGecodingResults(requestJob.Id);
+                new GeocodingResult(this.geoService.DownloadSuccessfulGecodingResult(requestJob.Id));
             // Only successfully geocoded entities are merged; failed ones are reported, not saved.
             EntityValue[] entitiesForSave = result.GetSuccessfullyGeocodedEntities();
 
@@ -199,7 +199,7 @@ namespace ELMETOR.Commands.Commands.Implementation
 
             // The saved job's mode, not the current config's, decides how results are merged,
             // which matters when resuming.
-            if (requestJob.Mode == GeocodingMode.ReverseGeocoding)
+            if (requestJob.Mode == GeocodingMode.Reverse)
             {
                 data.UpdateReverseGeocoding(entitiesForSave);
             }

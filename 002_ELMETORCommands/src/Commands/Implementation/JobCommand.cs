@@ -6,7 +6,7 @@ namespace ELMETOR.Commands.Commands.Implementation {
     /// Built by JobCommandCreator from the /job and /merge parameters; it only stores the job file
     /// name, the merge flag and the services the job needs.
     /// </summary>
-    public class JobCommand : ICommand {
+    public class JobCommand : CommandBase {
         private readonly string jobFilename;
         private readonly bool merge;
         private readonly GeocodingService geoService;
@@ -26,7 +26,8 @@ namespace ELMETOR.Commands.Commands.Implementation {
         /// Does nothing yet, so running a job command has no effect beyond any dispatcher events
         /// fired around it.
         /// </summary>
-        public void Execute(ExecutionContext context) {
+        public override CommandResult Execute(ExecutionContext context) {
+            return CommandResult.Success();
         }
     }
 }

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using ELMETOR.Core.Model.Data;
 using ELMETOR.Core.Data.Remote.Geocoding.Parsing;
 using ELMETOR.Core.Data.Remote.Geocoding.Serialization;
 using ELMETOR.Core.Infrastructure.Configuration;
 using ELMETOR.Core.Infrastructure.Logging;
 using ELMETOR.Core.Infrastructure.RemoteCommunication;
 using ELMETOR.Core.Model.Services.Jobs;
-using ELMETOR.Core.Model.Services.Jobs.Base;
 using ELMETOR.Core.Model.Services.Jobs.Core;
 using ELMETOR.Core.Model.Services.Uploading;
 

@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using System.Net;
 using System.Text;
+using ELMETOR.Core.Model.Data;
 using ELMETOR.Core.Data.Local;
 using ELMETOR.Core.Data.Remote.Upload;
 using ELMETOR.Core.Infrastructure.Configuration;

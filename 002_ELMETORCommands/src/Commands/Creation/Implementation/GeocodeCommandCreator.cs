@@ -49,13 +49,13 @@ namespace ELMETOR.Commands.Commands.Creation.Implementation
             switch (modeString)
             {
                 case "all": 
-                    mode = GeocodingMode.GeocodeAll; 
+                    mode = GeocodingMode.All; 
                     break;
                 case "empty": 
-                    mode = GeocodingMode.GeocodeEmpty;
+                    mode = GeocodingMode.Empty;
                     break;
                 case "reverse":
-                    mode = GeocodingMode.ReverseGeocode;
+                    mode = GeocodingMode.Reverse;
                     break;
                 default:
                     // Any other mode throws here, so the command is never built.

@@ -43,9 +43,9 @@ namespace ELMETOR.Commands.Commands.Implementation.Jobs
             foreach(var job in jobs)
             {
                 var jobStatus = stateProvider.QueryState(job.Id).Status;
-                // Only cancelled or completed jobs are removed; jobs in any other state stay in
+                // Only aborted or completed jobs are removed; jobs in any other state stay in
                 // the repository.
-                if(jobStatus == JobStatus.Cancelled || jobStatus == JobStatus.Completed)
+                if(jobStatus == JobStatus.Aborted || jobStatus == JobStatus.Completed)
                 {
                     this.repository.CleanUp(job.Id);
                     Console.WriteLine(string.Format("Job {0} cleaned.", job.Id));

@@ -63,8 +63,8 @@ namespace ELMETOR.Commands.Commands.Implementation.Jobs
         {
             JobState status = this.jobService.WaitForEnd(job.Id, this.geocodingService);
 
-            // Only a job that reached Ended is resumed; any other final state stops here silently.
-            if (status.Status == JobStatus.Ended)
+            // Only a job that reached Completed is resumed; any other final state stops here silently.
+            if (status.Status == JobStatus.Completed)
             {
                 // Reruns the job's stored command line with resumeCompletedJob set, so the geocode
                 // creator picks up the finished job instead of starting a new one.

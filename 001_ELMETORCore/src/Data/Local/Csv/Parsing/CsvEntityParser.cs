@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using ELMETOR.Core.Model;
+using ELMETOR.Core.Model.Data;
 
 namespace ELMETOR.Core.Data.Local.Csv.Parsing
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using ELMETOR.Core.Model;
+using ELMETOR.Core.Model.Data;
 
 namespace ELMETOR.Core.Data.Local.Csv.Parsing
 {

@@ -1,4 +1,3 @@
-using ELMETOR.Core.Data.Local.Errors;
 
 namespace ELMETOR.Core.Data.Local.Csv.Parsing
 {

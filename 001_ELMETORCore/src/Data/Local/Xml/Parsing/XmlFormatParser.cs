@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using System.Collections.Generic;
-using ELMETOR.Core.Model;
+using ELMETOR.Core.Model.Data;
 
 namespace ELMETOR.Core.Data.Local.Xml.Parsing
 {

@@ -1,4 +1,4 @@
-using ELMETOR.Core.Model;
+using ELMETOR.Core.Model.Data;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
-using ELMETOR.Core.Model;
+using ELMETOR.Core.Model.Data;
 using ELMETOR.Core.Model.Services.Jobs;
-using ELMETOR.Core.Model.Services.Jobs.Base;
 using ELMETOR.Core.Model.Services.Jobs.Core;
 
 namespace ELMETOR.Core.Data.Remote.Geocoding.Parsing
@@ -32,7 +31,7 @@ namespace ELMETOR.Core.Data.Remote.Geocoding.Parsing
 
             // Success depends only on whether a "succeeded" link is present, not on the status
             // value.
-            var completionStatus = (succeededLink != null) ? JobComplitionStatus.Successed : JobComplitionStatus.Failed;
+            var completionStatus = (succeededLink != null) ? JobComplitionStatus.Success : JobComplitionStatus.Failure;
             var result = new JobResult(completionStatus, succeededLink, failedLink);
 
             // The full response text is kept as detail only for aborted jobs; every other status

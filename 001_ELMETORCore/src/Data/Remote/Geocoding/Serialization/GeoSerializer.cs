@@ -5,7 +5,7 @@ using ELMETOR.Core.Data.Local;
 using ELMETOR.Core.Data.Remote.Geocoding.Models;
 using ELMETOR.Core.Data.TemporaryFiles;
 using ELMETOR.Core.Infrastructure.Configuration;
-using ELMETOR.Core.Model;
+using ELMETOR.Core.Model.Data;
 
 namespace ELMETOR.Core.Data.Remote.Geocoding.Serialization
 {

@@ -39,9 +39,9 @@ namespace ELMETOR.Core.Model.Services.Geocoding.Jobs
         {
             get
             {
-                // The && leaves EndResult unread unless Status is Finished, so only a Finished
+                // The && leaves EndResult unread unless Status is Completed, so only a Completed
                 // state must carry a result.
-                return Status == JobStatus.Finished &&
+                return Status == JobStatus.Completed &&
                        EndResult.ComplitionStatus == JobComplitionStatus.Success;
             }
         }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using ELMETOR.Core.Data.Local;
-using ELMETOR.Core.Data.Local.Errors;
 
 namespace ELMETOR.Core.Model.Services.Uploading.DataProviders
 {
