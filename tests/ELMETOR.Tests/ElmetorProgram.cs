@@ -16,11 +16,13 @@ namespace ELMETOR.Tests
         public string BinFolder { get; }
         public string WorkFolder { get; }
 
+        private static readonly DirectoryInfo TestBin = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'));
+
+        public static string Root => TestBin.Parent.Parent.Parent.Parent.Parent.FullName;
+
         public ElmetorProgram(string exeProject = "004_ELMETORConsole")
         {
-            var testBin = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'));
-            var root = testBin.Parent.Parent.Parent.Parent.Parent.FullName;
-            var built = Path.Combine(root, exeProject, "bin", testBin.Parent.Name, "net48");
+            var built = Path.Combine(Root, exeProject, "bin", TestBin.Parent.Name, "net48");
             var top = Path.Combine(Path.GetTempPath(), "elmetor-" + Guid.NewGuid().ToString("N"));
             BinFolder = Path.Combine(top, "bin");
             WorkFolder = Path.Combine(top, "work");

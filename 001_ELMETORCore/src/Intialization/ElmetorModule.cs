@@ -63,7 +63,7 @@ namespace ELMETOR.Core.Intialization
 
             // One ServiceClient serves account, upload and geocoding calls, so all transfers
             // report progress through the "Transfer" logger.
-            var serviceClient = new ServiceClient(transferReportingStreamProvider);
+            var serviceClient = new ServiceClient(transferReportingStreamProvider, configuration.ServiceUrl);
 
             var dataProviderFactory = new DataProviderFactory(dataFormatRecognizer);
 

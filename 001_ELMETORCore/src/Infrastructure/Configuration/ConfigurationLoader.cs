@@ -17,7 +17,7 @@ namespace ELMETOR.Core.Infrastructure.Configuration
                 throw new ConfigurationErrorsException("No configuration found");
             }
 
-            return new ElmetorConfiguration(section.KeyFilename, section.TempFolder, section.DeleteTempFilesOnExit);
+            return new ElmetorConfiguration(section.KeyFilename, section.TempFolder, section.DeleteTempFilesOnExit, section.ServiceUrl);
         }
     }
 }

@@ -12,8 +12,14 @@ namespace ELMETOR.Core.Infrastructure.Configuration
     public string TempFolder { get; private set; }
     public bool DeleteTempFolderOnExit { get; private set; }
 
-    public ElmetorConfiguration(string bingKeyFilename, string tempFolder, bool deleteTempFolderOnExit)
+    /// <summary>
+    /// Scheme, host and port that replace those of the service's request URLs; empty for none.
+    /// </summary>
+    public string ServiceUrl { get; private set; }
+
+    public ElmetorConfiguration(string bingKeyFilename, string tempFolder, bool deleteTempFolderOnExit, string serviceUrl)
     {
+      ServiceUrl = serviceUrl;
       BingKey = new BingKeyLazyLoader(bingKeyFilename);
       TempFolder = tempFolder;
       DeleteTempFolderOnExit = deleteTempFolderOnExit;

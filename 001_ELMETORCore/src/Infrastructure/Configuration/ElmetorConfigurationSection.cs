@@ -24,5 +24,11 @@ namespace ELMETOR.Core.Infrastructure.Configuration
         {
             get { return (bool)this["deleteTempFilesOnExit"]; }
         }
+
+        [ConfigurationProperty("serviceUrl", IsRequired = false)]
+        public string ServiceUrl
+        {
+            get { return (string)this["serviceUrl"]; }
+        }
     }
 }

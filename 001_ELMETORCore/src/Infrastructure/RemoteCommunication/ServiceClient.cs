@@ -14,10 +14,21 @@ namespace ELMETOR.Core.Infrastructure.RemoteCommunication
   {
     private const int ChunkSize = 16384; // 16k
     private readonly ReportingStreamFactory streamFactory;
+    private readonly string serviceUrl;
 
-    public ServiceClient(ReportingStreamFactory streamFactory)
+    /// <summary>
+    /// When serviceUrl is set, every request goes to its scheme, host and port, keeping the path
+    /// and query of the given uri.
+    /// </summary>
+    public ServiceClient(ReportingStreamFactory streamFactory, string serviceUrl)
     {
       this.streamFactory = streamFactory;
+      this.serviceUrl = serviceUrl;
+    }
+
+    private WebRequest Create(string uri)
+    {
+      return WebRequest.Create(string.IsNullOrEmpty(serviceUrl) ? uri : serviceUrl.TrimEnd('/') + new System.Uri(uri).PathAndQuery);
     }
 
     /// <summary>
@@ -25,14 +36,14 @@ namespace ELMETOR.Core.Infrastructure.RemoteCommunication
     /// </summary>
     public RequestResult SendRequest(string uri, string method)
     {
-      var request = (HttpWebRequest)WebRequest.Create(uri);
+      var request = (HttpWebRequest)Create(uri);
       request.Method = method;
       return DownloadResponse(request);
     }
 
     public RequestResult SendRequest(string uri, IDataProvider dataProvider)
     {
-      var request = (HttpWebRequest)WebRequest.Create(uri);
+      var request = (HttpWebRequest)Create(uri);
       request.Method = "POST";
       request.ContentType = "text/plain";
       request.ContentLength = dataProvider.DataSizeInBytes;
@@ -56,7 +67,7 @@ namespace ELMETOR.Core.Infrastructure.RemoteCommunication
     /// </summary>
     public RequestResult SendRequest(string uri, Stream data)
     {
-      var request = (HttpWebRequest)WebRequest.Create(uri);
+      var request = (HttpWebRequest)Create(uri);
       request.Method = "POST";
       request.ContentType = "application/xml";
 
