@@ -120,5 +120,23 @@ namespace ELMETOR.Tests
             Assert.Contains("Job " + uploadId + " cleaned.", cleaned);
             Assert.Equal(string.Empty, program.Run("/checkjobs"));
         }
+
+        [Fact]
+        public void JobFileWithMergeWritesResultsIntoTheOriginalFile()
+        {
+            program.Run("/geocode=shops.csv", "/mode=all", "/outfile=out.csv");
+            program.Run("/job=jobs/" + JobIds("Geocode").Single() + ".Geocode.job", "/merge");
+            Assert.Equal(program.Read("out.csv"), program.Read("shops.csv"));
+        }
+
+        [Fact]
+        public void JobFileWithoutMergePrintsItsStatusOnly()
+        {
+            program.Run("/geocode=shops.csv", "/mode=all", "/outfile=out.csv");
+            var id = JobIds("Geocode").Single();
+            Assert.Contains("Geocode Job " + id + ": Completed Success", program.Run("/job=jobs/" + id + ".Geocode.job"));
+            Assert.Equal(Shops, program.Read("shops.csv"));
+            Assert.Contains("Could not find file", program.Run("/job=missing.job"));
+        }
     }
 }

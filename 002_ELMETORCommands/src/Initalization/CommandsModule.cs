@@ -86,6 +86,9 @@ namespace ELMETOR.Commands.Initalization
                                       new WaitJobCommandCreator(
                                       services.JobRepository, services.GeoService, 
                                       services.UploadService, services.JobService),  
+                                      new JobCommandCreator(
+                                      services.GeoService, services.MergingService, 
+                                      services.DataRepository, logger), 
                                       new HelpCommandCreator()
                                   };
             // The factory is built before overrides so they can replace creators by type.
