@@ -17,7 +17,7 @@ namespace ELMETOR.Service.Commands
     public class ServiceGeocodingCommandCreator : GeocodeCommandCreator
     {
         public ServiceGeocodingCommandCreator(ELMETOR.Core.Model.Services.Geocoding.GeocodingService geoService, ELMETOR.Core.Model.Services.DataMergingService mergingService, ELMETOR.Core.Model.Services.DataRepository dataRepository, JobRepository jobRepository, JobService jobService, ELMETOR.Core.Model.Services.Uploading.UploadService uploadService, Logger logger)
-            : base(geoService, mergingService, dataRepository, jobRepository, jobService, uploadService, logger)
+            : base(geoService, dataRepository, jobRepository, jobService, uploadService, logger)
         {
         }
 

@@ -30,11 +30,11 @@ namespace ELMETOR.Service.Logic
             // Splitting on single spaces means a file path containing spaces is broken into
             // several arguments.
             var commandParts = commandLine.Split(' ');
-            ConsoleCommandInfo commandInfo;
+            CommandInfo commandInfo;
 
             try
             {
-                commandInfo = ConsoleCommandInfo.Parse(commandParts);
+                commandInfo = CommandInfo.Parse(commandParts);
                 commandDispatcher.Dispatch(commandInfo);
             }
             catch (Exception e)

@@ -5,9 +5,9 @@ using ELMETOR.Core.Infrastructure.Logging;
 
 namespace ELMETOR.Service.Logic
 {
-    public class InputFilesHandler
+    public class InputFilesHandler : IDisposable
     {
-        private readonly FileProcessor fileProcessor;
+        private readonly CommandExecutor fileProcessor;
         private readonly DirectoryInfo inputDirectory;
         private readonly Logger logger;
         private readonly TimeSpan maxFileCopyTime;
@@ -15,7 +15,7 @@ namespace ELMETOR.Service.Logic
         private DirectoryInfo successDirectory;
         private FileSystemWatcher systemWatcher;
 
-        public InputFilesHandler(DirectoryInfo inputDirectory, FileProcessor fileProcessor, Logger logger, TimeSpan maxFileCopyTime)
+        public InputFilesHandler(DirectoryInfo inputDirectory, CommandExecutor fileProcessor, Logger logger, TimeSpan maxFileCopyTime)
         {
             this.inputDirectory = inputDirectory;
             this.fileProcessor = fileProcessor;
@@ -27,6 +27,14 @@ namespace ELMETOR.Service.Logic
         {
             IntializeSpecialFolders();
             IntializeInputFolderWatcher();
+        }
+
+        /// <summary>
+        /// Stops watching the input folder.
+        /// </summary>
+        public void Dispose()
+        {
+            systemWatcher?.Dispose();
         }
 
         private void IntializeInputFolderWatcher()
