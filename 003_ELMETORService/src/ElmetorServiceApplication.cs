@@ -26,11 +26,12 @@ namespace ELMETOR.Service
             var executor = new CommandExecutor(dispatcher, logger, ConfigurationManager.AppSettings["commandTemplate"]);
             // ServiceGeocodingCommandCreator writes its results there.
             Directory.CreateDirectory(Path.Combine("..", "geocoded"));
+            var inputFolder = ConfigurationManager.AppSettings["inputFolder"];
             filesHandler = new InputFilesHandler(
-                Directory.CreateDirectory(ConfigurationManager.AppSettings["inputFolder"]), executor, logger,
+                Directory.CreateDirectory(inputFolder), executor, logger,
                 TimeSpan.Parse(ConfigurationManager.AppSettings["maxFileCopyTime"]));
             filesHandler.Intialize();
-            logger.Log("Watching " + ConfigurationManager.AppSettings["inputFolder"]);
+            logger.Log("Watching " + inputFolder);
         }
 
         public void Stop()

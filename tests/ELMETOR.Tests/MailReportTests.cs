@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Xunit;
 
 namespace ELMETOR.Tests
@@ -18,10 +16,7 @@ namespace ELMETOR.Tests
         public MailReportTests()
         {
             spatial = new SpatialStandIn(program);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = SpatialStandIn.FreePort();
             mailFolder = program.InWork("../mail");
             smtp = Process.Start(new ProcessStartInfo("bash", $"\"{Path.Combine(ElmetorProgram.Root, "stubs", "smtp", "start.sh")}\" {port} \"{mailFolder}\"")
             {

@@ -16,10 +16,7 @@ namespace ELMETOR.Tests
 
         public SpatialStandIn(ElmetorProgram program)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = FreePort();
             var script = Path.Combine(ElmetorProgram.Root, "stubs", "spatial_service.py");
             var keyFile = Path.Combine(program.BinFolder, "bingkey.txt");
             process = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" --port {port} --key-file \"{keyFile}\"")
@@ -29,6 +26,15 @@ namespace ELMETOR.Tests
             });
             process.StandardOutput.ReadLine();
             program.EditConfig("serviceUrl=\"http://127.0.0.1:8099\"", $"serviceUrl=\"http://127.0.0.1:{port}\"");
+        }
+
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         public void Dispose()

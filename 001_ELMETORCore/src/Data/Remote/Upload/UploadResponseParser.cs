@@ -14,10 +14,7 @@ namespace ELMETOR.Core.Data.Remote.Upload
         /// </summary>
         public String ParseGetStatusResponse(String response)
         {
-            XmlDocument document = new XmlDocument();
-            // Stops the parser from fetching external DTDs or entities named in the reply.
-            document.XmlResolver = null;
-            document.LoadXml(response);
+            XmlDocument document = Load(response);
             XmlNodeList status = document.GetElementsByTagName("Status");
             XmlNodeList errorMessage = document.GetElementsByTagName("ErrorMessage");
             if(status[0].InnerText == "Aborted" && errorMessage.Count > 0)
@@ -34,9 +31,7 @@ namespace ELMETOR.Core.Data.Remote.Upload
 
         public String ParseUploadResponse(String response)
         {
-            XmlDocument document = new XmlDocument();
-            document.XmlResolver = null;
-            document.LoadXml(response);
+            XmlDocument document = Load(response);
             // Takes the first Id element anywhere in the reply.
             return document.GetElementsByTagName("Id")[0].InnerText;
         }
@@ -78,6 +73,7 @@ namespace ELMETOR.Core.Data.Remote.Upload
         private static XmlDocument Load(String response)
         {
             XmlDocument document = new XmlDocument();
+            // Stops the parser from fetching external DTDs or entities named in the reply.
             document.XmlResolver = null;
             document.LoadXml(response);
             return document;
