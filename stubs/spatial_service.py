@@ -166,7 +166,7 @@ class Handler(BaseHTTPRequestHandler):
         if method == "GET" and not parts:
             workspaces = "".join(
                 '<workspace sds:updated="%s"><atom:title>%s</atom:title>'
-                '<collection app:href=%s><atom:title>%s</atom:title></collection></workspace>'
+                '<collection href=%s><atom:title>%s</atom:title></collection></workspace>'
                 % (s["updated"], escape(name), quoteattr("%s/REST/v1/data/%s/%s/%s" % (self.base(), self.server.access_id, name, s["entity"])), escape(s["entity"]))
                 for name, s in sorted(sources.items()))
             return self.reply(200, '<?xml version="1.0" encoding="utf-8"?>\n<service xmlns="http://www.w3.org/2007/app" '

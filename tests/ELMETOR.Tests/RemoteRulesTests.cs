@@ -1,7 +1,11 @@
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using ELMETOR.Core.Data.Local;
 using ELMETOR.Core.Data.Remote.Geocoding.Parsing;
+using ELMETOR.Core.Data.Remote.Geocoding.Serialization;
 using ELMETOR.Core.Data.Remote.Upload;
+using ELMETOR.Core.Data.TemporaryFiles;
 using ELMETOR.Core.Model.Data;
 using ELMETOR.Core.Model.Services.Geocoding;
 using ELMETOR.Core.Model.Services.Jobs.Core;
@@ -52,6 +56,17 @@ namespace ELMETOR.Tests
             Assert.Empty(data.GetNotReadyEntities(GeocodingMode.All));
             Assert.False(Data(Entity("1", "a", "1", "2")).GeocodingNeeded(GeocodingMode.Empty));
             Assert.True(Data(Entity("1", "a", "1", "2")).GeocodingNeeded(GeocodingMode.All));
+        }
+
+        [Fact]
+        public void ShorterGeocodeRequestInTheSameSecondReplacesTheWholeFile()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N"))).FullName;
+            var serializer = new GeoSerializer(new FilenameProvider(folder));
+            serializer.SerializeToGeoRequest(new[] { Entity("1", "1 Main St", "", ""), Entity("2", "12 Harbour Rd", "", "") });
+            var request = serializer.SerializeToGeoRequest(new[] { Entity("3", "a", "", "") });
+            Assert.Equal("3", XDocument.Load(request).Root.Elements().Single().Attribute("Id").Value);
+            Directory.Delete(folder, true);
         }
 
         [Fact]

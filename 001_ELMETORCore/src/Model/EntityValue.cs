@@ -43,7 +43,7 @@ namespace ELMETOR.Core.Model
     {
       if (AttributeValues.Any(av => av.AttributeInfo.Name == name))
       {
-        return AttributeValues.First(av => av.AttributeInfo.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase)).Value;
+        return AttributeValues.First(av => av.AttributeInfo.Name == name).Value;
       }
       return string.Empty;
     }

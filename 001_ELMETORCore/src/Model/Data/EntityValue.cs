@@ -31,7 +31,7 @@ namespace ELMETOR.Core.Model.Data
     {
       if (AttributeValues.Any(av => av.AttributeInfo.Name == name))
       {
-        return AttributeValues.First(av => av.AttributeInfo.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase))
+        return AttributeValues.First(av => av.AttributeInfo.Name == name)
           .Value;
       }
 

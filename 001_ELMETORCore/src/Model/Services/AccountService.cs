@@ -15,9 +15,9 @@ namespace ELMETOR.Core.Model.Services
     /// </summary>
     public class AccountService
     {
-        private const string InfoQueryTemplate = "http://spatial.virtualearth.net/REST/v1/data?&key={0}";
-        private const string DeleteQueryTemplate = "http://spatial.virtualearth.net/REST/v1/data/{0}/{1}?key={2}";
-        private const string DownloadSchemaQueryTemplate = "http://spatial.virtualearth.net/REST/v1/data/{0}/{1}/$metadata?key={2}";
+        private const string InfoQueryTemplate = "https://spatial.virtualearth.net/REST/v1/data?&key={0}";
+        private const string DeleteQueryTemplate = "https://spatial.virtualearth.net/REST/v1/data/{0}/{1}?key={2}";
+        private const string DownloadSchemaQueryTemplate = "https://spatial.virtualearth.net/REST/v1/data/{0}/{1}/$metadata?key={2}";
         private readonly BingKeyLazyLoader bingKey;
         private readonly AccountRequestSerializer serializer;
         private readonly ServiceClient serviceClient;
@@ -103,9 +103,11 @@ namespace ELMETOR.Core.Model.Services
             {
                 logger.Log("Error downloading schema.", response);
             }
-            // The body goes to the schema serializer whatever the status, and is written as
-            // "<name>.xsd".
-            schemaSerializer.Serialize(response.Content, dataSourceName + ".xsd");
+            else
+            {
+                // Only a 200 body is written, as "<name>.xsd".
+                schemaSerializer.Serialize(response.Content, dataSourceName + ".xsd");
+            }
             return Enum.GetName(typeof(HttpStatusCode), response.Status);
         }
     }

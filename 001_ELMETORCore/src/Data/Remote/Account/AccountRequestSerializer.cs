@@ -18,7 +18,7 @@ namespace ELMETOR.Core.Data.Remote.Account
             var value = from xe in doc.Descendants(XName.Get("workspace", "http://www.w3.org/2007/app")) select new DataSourceInfo(
                                                                                                            xe.Descendants(XName.Get("title", "http://www.w3.org/2005/Atom")).First().Value,
                                                                                                            xe.Descendants(XName.Get("title", "http://www.w3.org/2005/Atom")).Skip(1).First().Value,
-                                                                                                           xe.Descendants(XName.Get("collection", "http://www.w3.org/2007/app")).Attributes(XName.Get("href", "http://www.w3.org/2007/app")).First().Value,
+                                                                                                           xe.Descendants(XName.Get("collection", "http://www.w3.org/2007/app")).Attributes("href").First().Value,
                                                                                                            xe.Attributes(XName.Get("updated", "http://schemas.microsoft.com/bing/spatial/2010/11/odata")).First().Value);
 
 

@@ -21,7 +21,7 @@ namespace ELMETOR.Core.Model.Services.Geocoding
     /// </summary>
     public class GeocodingService : IJobStateProvider
     {
-        private const string GeocodingUriTemplate = "http://spatial.virtualearth.net/REST/v1/Dataflows/Geocode?description={0}&input=xml&output=xml&key={1}";
+        private const string GeocodingUriTemplate = "https://spatial.virtualearth.net/REST/v1/Dataflows/Geocode?description={0}&input=xml&output=xml&key={1}";
         private const string JobStatusUriTemplate = "https://spatial.virtualearth.net/REST/v1/dataflows/geocode/{0}?output=xml&key={1}";
         private const string GeocodingResultUriTemplate = "https://spatial.virtualearth.net/REST/v1/dataflows/geocode/{0}/output/succeeded?output=xml&key={1}";
         private const string GeocodingFailureUriTemplate = "https://spatial.virtualearth.net/REST/v1/dataflows/geocode/{0}/output/failed?key={1}";

@@ -22,8 +22,8 @@ namespace ELMETOR.Core.Model.Services.Uploading
     /// </summary>
     public class UploadService : IJobStateProvider
     {
-        private const string GetStatusQueryTemplate = "http://spatial.virtualearth.net/REST/v1/Dataflows/LoadDataSource/{0}?output=xml&key={1}";
-        private const string UploadDataQueryTemplate = "http://spatial.virtualearth.net/REST/v1/Dataflows/LoadDataSource?";
+        private const string GetStatusQueryTemplate = "https://spatial.virtualearth.net/REST/v1/Dataflows/LoadDataSource/{0}?output=xml&key={1}";
+        private const string UploadDataQueryTemplate = "https://spatial.virtualearth.net/REST/v1/Dataflows/LoadDataSource?";
         private readonly DataProviderFactory dataProviderFactory;
         private readonly DataRepository dataRepository;
         private readonly JobRepository jobRepository;

@@ -44,7 +44,7 @@ namespace ELMETOR.Core.Data.Remote.Geocoding.Serialization
     /// </summary>
     private static void Serialize(string filename, EntityValue[] values, System.Action<EntityValue[], StreamWriter> serializer)
     {
-      using (var writer = new StreamWriter(new FileStream(filename, FileMode.OpenOrCreate)))
+      using (var writer = new StreamWriter(new FileStream(filename, FileMode.Create)))
       {
         serializer(values, writer);
       }
