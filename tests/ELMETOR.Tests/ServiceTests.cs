@@ -75,12 +75,16 @@ namespace ELMETOR.Tests
         }
 
         [Fact]
-        public void FileWhoseCommandLineCannotBeParsedGoesToFailed()
+        public void PathWithASpaceStaysOneArgumentAndOneThatCannotBeParsedGoesToFailed()
         {
             Drop("my shops.csv");
+            WaitFor(() => Files("input/success").Length == 1);
+            Assert.StartsWith("my shops_", Files("input/success").Single());
+            Assert.Matches(@"my shops_\d{14}\.csv$", Directory.GetFiles(program.InWork("../geocoded")).Single());
+
+            Drop("shops=1.csv");
             WaitFor(() => Files("input/failed").Length == 1);
-            Assert.StartsWith("my shops_", Files("input/failed").Single());
-            Assert.Empty(Files("input/success"));
+            Assert.StartsWith("shops=1_", Files("input/failed").Single());
         }
     }
 }

@@ -26,10 +26,9 @@ namespace ELMETOR.Service.Logic
         /// </summary>
         public ProcessingResult Process(string filePath)
         {
-            var commandLine = commandTemplate.Replace("@filename", filePath);
-            // Splitting on single spaces means a file path containing spaces is broken into
-            // several arguments.
-            var commandParts = commandLine.Split(' ');
+            // The template is split on single spaces before the path goes in, so a file path
+            // containing spaces stays one argument.
+            var commandParts = Array.ConvertAll(commandTemplate.Split(' '), part => part.Replace("@filename", filePath));
             CommandInfo commandInfo;
 
             try
