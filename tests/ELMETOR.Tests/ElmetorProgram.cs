@@ -20,7 +20,7 @@ namespace ELMETOR.Tests
 
         public static string Root => TestBin.Parent.Parent.Parent.Parent.Parent.FullName;
 
-        public ElmetorProgram(string exeProject = "004_ELMETORConsole")
+        public ElmetorProgram(string exeProject = "ELMETOR.Console")
         {
             var built = Path.Combine(Root, exeProject, "bin", TestBin.Parent.Name, "net48");
             var top = Path.Combine(Path.GetTempPath(), "elmetor-" + Guid.NewGuid().ToString("N"));

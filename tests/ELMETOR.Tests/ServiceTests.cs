@@ -13,7 +13,7 @@ namespace ELMETOR.Tests
     /// </summary>
     public class ServiceTests : IDisposable
     {
-        private readonly ElmetorProgram program = new ElmetorProgram("003_ELMETORService");
+        private readonly ElmetorProgram program = new ElmetorProgram("ELMETOR.Service");
         private readonly SpatialStandIn standIn;
         private readonly Process service;
 
