@@ -55,9 +55,9 @@ namespace ELMETOR.Core.Intialization
             // A single recognizer instance is shared by the parser factory and the upload
             // data-provider factory.
             var dataFormatRecognizer = new DataFormatRecognizer();
-            var dataParserService = new LocalDataParserFactory(dataFormatRecognizer);
-            var dataSerializerService = new LocalDataSerializerFactory();
-            var dataRepository = new DataRepository(dataParserService, dataSerializerService, filenameProvider, globalLogger);
+            var dataParserFactory = new LocalDataParserFactory(dataFormatRecognizer);
+            var dataSerializerFactory = new LocalDataSerializerFactory();
+            var dataRepository = new DataRepository(dataParserFactory, dataSerializerFactory, filenameProvider, globalLogger);
 
             var transferReportingStreamProvider = new ReportingStreamFactory(transferLogger);
 

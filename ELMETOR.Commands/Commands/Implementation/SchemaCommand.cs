@@ -18,9 +18,9 @@ namespace ELMETOR.Commands.Commands.Implementation
 
         public override CommandResult Execute(ExecutionContext context)
         {
-            // The value returned by the service is logged as the schema's file name.
-            var filename = this.accountService.DownloadSchema(this.dataSourceName);
-            logger.Log(filename);
+            // The service returns the name of the reply's status, which is logged.
+            var status = this.accountService.DownloadSchema(this.dataSourceName);
+            logger.Log(status);
             return CommandResult.Success();
         }
     }

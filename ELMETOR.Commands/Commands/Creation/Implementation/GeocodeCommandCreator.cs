@@ -42,7 +42,7 @@ namespace ELMETOR.Commands.Commands.Creation.Implementation
         protected GeocodeCommandConfiguration CreateConfiguration(Dictionary<string, string> parameters)
         {
 
-            string dataSourceName = parameters["geocode"];
+            string inputFilename = parameters["geocode"];
             string modeString = parameters["mode"];
             GeocodingMode mode;
             // Mode values are case sensitive: "all", "empty" or "reverse".
@@ -62,13 +62,13 @@ namespace ELMETOR.Commands.Commands.Creation.Implementation
                     throw new ArgumentOutOfRangeException("Unsupported mode type: " + modeString);
             }
 
-            bool resultnew = false;
+            bool storeInOutputFile = false;
             string resultFile = string.Empty;
-            // The presence of outfile alone sets resultnew; the file name may be whatever value
+            // The presence of outfile alone sets storeInOutputFile; the file name may be whatever value
             // was passed.
             if (parameters.ContainsKey("outfile"))
             {
-                resultnew = true;
+                storeInOutputFile = true;
                 resultFile = parameters["outfile"];
             }
 
@@ -131,7 +131,7 @@ namespace ELMETOR.Commands.Commands.Creation.Implementation
                 }
             }
 
-            GeocodeCommandConfiguration configuration = new GeocodeCommandConfiguration(dataSourceName, mode, resultnew, resultFile, hasTransform, transform, upload, targetName,
+            GeocodeCommandConfiguration configuration = new GeocodeCommandConfiguration(inputFilename, mode, storeInOutputFile, resultFile, hasTransform, transform, upload, targetName,
                                         targetEntity, queryKey, resumeCompletedJob, previousJobId);
             return configuration;
         }

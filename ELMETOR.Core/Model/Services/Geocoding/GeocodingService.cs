@@ -97,16 +97,16 @@ namespace ELMETOR.Core.Model.Services.Geocoding
         /// </summary>
         private string PrepareGeocodingRequest(GeocodingMode geocodingMode, EntityValue[] entities)
         {
-            string url;
+            string filename;
             if (geocodingMode == GeocodingMode.Reverse)
             {
-                url = geoSerializer.SerializeToReverseGeoRequest(entities);
+                filename = geoSerializer.SerializeToReverseGeoRequest(entities);
             }
             else
             {
-                url = geoSerializer.SerializeToGeoRequest(entities);
+                filename = geoSerializer.SerializeToGeoRequest(entities);
             }
-            return url;
+            return filename;
         }
 
         /// <summary>
