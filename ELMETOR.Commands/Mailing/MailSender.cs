@@ -31,8 +31,7 @@ namespace ELMETOR.Commands.Mailing
 
             using(var client = new SmtpClient(configuration.SmtpServer, configuration.SmtpPort))
             {
-                var credentials = new NetworkCredential(configuration.SenderAccount, configuration.SenderPassword);
-                client.Credentials = credentials;
+                client.Credentials = new NetworkCredential(configuration.SenderAccount, configuration.SenderPassword);
                 // SSL is always on; a server that offers only plain SMTP cannot be used.
                 client.EnableSsl = true;
                 // TotalMilliseconds is cast to int, so a timeout of 30 seconds becomes 30000.

@@ -18,7 +18,7 @@ namespace ELMETOR.Core.Data.Local
         public IParser Create(string filename)
         {
             var format = recognizer.Recognize(filename);
-            return format == DataFormat.Xml ? (IParser)new XmlFormatParser() : new CsvFormatParser(format);
+            return format == DataFormat.Xml ? new XmlFormatParser() : new CsvFormatParser(format);
         }
     }
 }

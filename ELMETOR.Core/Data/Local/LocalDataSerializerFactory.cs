@@ -10,7 +10,7 @@ namespace ELMETOR.Core.Data.Local
     {
         public ISerializer Create(DataFormat format)
         {
-            return format == DataFormat.Xml ? (ISerializer)new XmlFormatSerializer() : new CsvFormatSerializer(format);
+            return format == DataFormat.Xml ? new XmlFormatSerializer() : new CsvFormatSerializer(format);
         }
     }
 }

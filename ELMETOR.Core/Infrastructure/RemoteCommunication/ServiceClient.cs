@@ -96,7 +96,6 @@ namespace ELMETOR.Core.Infrastructure.RemoteCommunication
       {
         using (var stream = response.GetResponseStream())
         {
-          var httpResponse = ((HttpWebResponse)response);
           var receivedData = string.Empty;
           // A null response stream yields an empty body.
           if (stream != null)
@@ -106,7 +105,7 @@ namespace ELMETOR.Core.Infrastructure.RemoteCommunication
               receivedData = reader.ReadToEnd();
             }
           }
-          return new RequestResult(receivedData, httpResponse.StatusCode);
+          return new RequestResult(receivedData, ((HttpWebResponse)response).StatusCode);
         }
       }
     }

@@ -82,7 +82,7 @@ namespace ELMETOR.Core.Infrastructure.TransferProgress
             {
                 // Capped at 100 because writes can exceed the declared size. "F" gives two
                 // decimals, e.g. "15.00".
-                var progressStr = (Math.Min(progress * 100, 100)).ToString("F");
+                var progressStr = Math.Min(progress * 100, 100).ToString("F");
                 logger.Log(string.Format(LogTemplate, progressStr));
                 lastReportedProgress = progress;
             }

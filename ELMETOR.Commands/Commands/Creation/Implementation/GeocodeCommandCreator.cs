@@ -131,9 +131,8 @@ namespace ELMETOR.Commands.Commands.Creation.Implementation
                 }
             }
 
-            GeocodeCommandConfiguration configuration = new GeocodeCommandConfiguration(inputFilename, mode, storeInOutputFile, resultFile, hasTransform, transform, upload, targetName,
+            return new GeocodeCommandConfiguration(inputFilename, mode, storeInOutputFile, resultFile, hasTransform, transform, upload, targetName,
                                         targetEntity, queryKey, resumeCompletedJob, previousJobId);
-            return configuration;
         }
 
         protected ICommand Create(GeocodeCommandConfiguration configuration)

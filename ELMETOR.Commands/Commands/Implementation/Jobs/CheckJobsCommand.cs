@@ -117,8 +117,7 @@ namespace ELMETOR.Commands.Commands.Implementation.Jobs
             }
 
             // Always Success, even if every query failed.
-            CommandResult result = CommandResult.Success();
-            return result;
+            return CommandResult.Success();
         }
     }
 }

@@ -46,7 +46,7 @@ namespace ELMETOR.Core.Data.Local.Jobs
             using (StreamReader reader = new StreamReader(jobFilename))
             {
                 // RecordsNumber is not stored, so a loaded job keeps 0.
-                GeocodeJob job = new GeocodeJob()
+                return new GeocodeJob()
                 {
                     Id = reader.ReadLine(),
                     Link = reader.ReadLine(),
@@ -57,7 +57,6 @@ namespace ELMETOR.Core.Data.Local.Jobs
                     Mode = (GeocodingMode)Enum.Parse(typeof(GeocodingMode), reader.ReadLine()),
                     Command = reader.ReadLine()
                 };
-                return job;
             }
         }
     }

@@ -72,8 +72,7 @@ namespace ELMETOR.Core.Model.Services.Geocoding
                     logger.Log("Error creating geocoding job.", response);
                     throw new Exception("Error creating geoconding job.");
                 }
-                var job = CreateJobFromResponse(elmetorData, geocodingMode, response);
-                return job;
+                return CreateJobFromResponse(elmetorData, geocodingMode, response);
             }
         }
 

@@ -89,10 +89,9 @@ namespace ELMETOR.Core.Model.Services.Jobs
             // "1hrs 30min 0sec".
             if (state.Status == JobStatus.Pending)
             {
-                var pendingDetailsMessage = string.Format("{0} Job {1}: {2} since {3} ({4})",
+                return string.Format("{0} Job {1}: {2} since {3} ({4})",
                                   job.JobTypeName, job.Id, JobStatus.Pending, job.SubmissionDate,
                                   GetTimeBetween(job.SubmissionDate, DateTime.Now));
-                return pendingDetailsMessage;
             }
 
             var finishedJobDetailsMessage = string.Format("{0} Job {1}: {2}", job.JobTypeName, job.Id, state.EndResult.ComplitionStatus);

@@ -99,8 +99,7 @@ namespace ELMETOR.Core.Model.Services.Uploading
                 throw new Exception("Cannot upload data.");
             }
 
-            var uploadJob = parser.ParseCreateUploadJobResponse(response.Content);
-            return uploadJob;
+            return parser.ParseCreateUploadJobResponse(response.Content);
         }
 
         /// <summary>
@@ -110,8 +109,7 @@ namespace ELMETOR.Core.Model.Services.Uploading
         {
             var requestUrl = string.Format(GetStatusQueryTemplate, jobId, bingKey);
             var response = serviceClient.SendRequest(requestUrl, "GET");
-            var parseGetStatusResponse = parser.ParseGetStatusResponse(jobId, response.Content);
-            return parseGetStatusResponse;
+            return parser.ParseGetStatusResponse(jobId, response.Content);
         }
     }
 }

@@ -33,8 +33,7 @@ namespace ELMETOR.Core.Data.Local.Csv.Parsing
         if (firstLine != null)
         {
           // The separator comes from the chosen format, not from the file's contents.
-          var type = CsvType.Parse(dataFormat.Value);
-          var separator = type.Separator;
+          var separator = CsvType.Parse(dataFormat.Value).Separator;
 
           // Empty column names are kept, so there is one attribute for each separated field.
           var attributes = firstLine.Split(new[] { separator.Value }, System.StringSplitOptions.None);

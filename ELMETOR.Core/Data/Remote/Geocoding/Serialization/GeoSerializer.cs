@@ -74,10 +74,9 @@ namespace ELMETOR.Core.Data.Remote.Geocoding.Serialization
         var countryRegion = utils.EscapeSpecialCharacters(entity.GetAttributeValue("CountryRegion"));
         var postalCode = utils.EscapeSpecialCharacters(entity.GetAttributeValue("PostalCode"));
 
-        var feedTemplate = GeoRequestTemplates.GeoRequestEntry;
         // Arguments run key, address line, admin district, locality, country/region, postal code,
         // so the template's {0} to {5} must follow that order.
-        var feed = string.Format(feedTemplate, key, addressLine, adminDistrict, locality, countryRegion, postalCode);
+        var feed = string.Format(GeoRequestTemplates.GeoRequestEntry, key, addressLine, adminDistrict, locality, countryRegion, postalCode);
         xmlWriter.Write(feed);
       }
     }
@@ -97,9 +96,8 @@ namespace ELMETOR.Core.Data.Remote.Geocoding.Serialization
         var key = entity.AttributeValues.First(av => av.AttributeInfo.IsPrimaryKey).Value;
         var longitude = utils.EscapeSpecialCharacters(entity.GetAttributeValue("Longitude"));
         var latitude = utils.EscapeSpecialCharacters(entity.GetAttributeValue("Latitude"));
-        var feedTemplate = GeoRequestTemplates.ReverseGeoRequestEntry;
         // Argument order is key, longitude, latitude. Note longitude comes before latitude.
-        var feed = string.Format(feedTemplate, key, longitude, latitude);
+        var feed = string.Format(GeoRequestTemplates.ReverseGeoRequestEntry, key, longitude, latitude);
         xmlWriter.Write(feed);
       }
     }

@@ -18,7 +18,7 @@ namespace ELMETOR.Core.Model.Services.Uploading.DataProviders
         {
             var format = recognizer.Recognize(filename);
             IDataProvider provider = format == DataFormat.Xml
-                ? (IDataProvider)new XmlDataDataProvider(filename)
+                ? new XmlDataDataProvider(filename)
                 : new CsvDataDataProvider(filename, entityTypeName, format);
             provider.Initialize();
             return provider;
