@@ -8,14 +8,12 @@ namespace ELMETOR.Service.Logic
     public class CommandExecutor
     {
         private readonly CommandDispatcher commandDispatcher;
-        private readonly ConsoleCommandInfo consoleCommandParser;
         private readonly Logger logger;
         private readonly string commandTemplate;
 
         public CommandExecutor(CommandDispatcher commandDispatcher, Logger logger, string commandTemplate)
         {
             this.commandDispatcher = commandDispatcher;
-            this.consoleCommandParser = consoleCommandParser;
             this.logger = logger;
             this.commandTemplate = commandTemplate;
         }
