@@ -26,7 +26,7 @@ namespace ELMETOR.Commands.Mailing
         /// </summary>
         public void Send(string subject, string body)
         {
-            logger.Log(string.Format("Sending mail notificatication."));
+            logger.Log("Sending mail notificatication.");
             var message = CreateMessage(subject, body);
 
             using(var client = new SmtpClient(configuration.SmtpServer, configuration.SmtpPort))
