@@ -64,8 +64,8 @@ namespace ELMETOR.Commands.Commands.Creation.Implementation
 
             bool storeInOutputFile = false;
             string resultFile = string.Empty;
-            // The presence of outfile alone sets storeInOutputFile; the file name may be whatever value
-            // was passed.
+            // The presence of outfile alone sets storeInOutputFile; the file name may be whatever
+            // value was passed.
             if (parameters.ContainsKey("outfile"))
             {
                 storeInOutputFile = true;
