@@ -32,7 +32,12 @@ namespace ELMETOR.Service.Logic
             try
             {
                 commandInfo = CommandInfo.Parse(commandParts);
-                commandDispatcher.Dispatch(commandInfo);
+                // Files that arrive together raise their events on several threads; the one
+                // engine and dispatcher take their commands one after another.
+                lock (commandDispatcher)
+                {
+                    commandDispatcher.Dispatch(commandInfo);
+                }
             }
             catch (Exception e)
             {

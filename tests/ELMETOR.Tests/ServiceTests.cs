@@ -60,14 +60,17 @@ namespace ELMETOR.Tests
         }
 
         [Fact]
-        public void DroppedFileIsGeocodedAndMovedToSuccessUntilTheServiceStops()
+        public void FilesDroppedTogetherAreGeocodedAndMovedToSuccessUntilTheServiceStops()
         {
+            program.Write("b.csv", RemoteCommandsTests.Shops);
             Drop("shops.csv");
-            WaitFor(() => Files("input/success").Length == 1);
-            Assert.StartsWith("shops_", Files("input/success").Single());
-            var geocoded = Directory.GetFiles(program.InWork("../geocoded")).Single();
-            Assert.Matches(@"shops_\d{14}\.csv$", geocoded);
-            Assert.Contains("1,\"Shop, One\",1 Main St,Springfield,39.80172,-89.64371", File.ReadAllText(geocoded));
+            File.Move(program.InWork("b.csv"), program.InWork("input/b.csv"));
+            WaitFor(() => Files("input/success").Length == 2);
+            var geocoded = Directory.GetFiles(program.InWork("../geocoded")).OrderBy(f => f).ToArray();
+            Assert.Equal(2, geocoded.Length);
+            Assert.Matches(@"b_\d{14}\.csv$", geocoded[0]);
+            Assert.Matches(@"shops_\d{14}\.csv$", geocoded[1]);
+            Assert.All(geocoded, file => Assert.Contains("1,\"Shop, One\",1 Main St,Springfield,39.80172,-89.64371", File.ReadAllText(file)));
 
             Process.Start("kill", "-TERM " + service.Id).WaitForExit();
             Assert.True(service.WaitForExit(20000));
